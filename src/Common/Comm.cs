@@ -35,7 +35,7 @@ namespace ObbeRio.Common
                 if (item.ProcessName.ToLower() + ".exe" == processname.ToLower())
                 {
                     for (int i = 0; i < item.Threads.Count; i++)
-                        item.Threads[i].Dispose();
+                        item.Threads[i]?.Dispose();
                     item.StartInfo.Arguments = "";
                     item.StartInfo.WorkingDirectory = "";
                     item.StartInfo.UseShellExecute = false;
