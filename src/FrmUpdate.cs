@@ -68,12 +68,13 @@ namespace ObbeRio
                 foreach (DataRow row in dtFiles.Rows)
                 {
                     string fileName = row["FileName"].ToString();
+                    string zipFile = Path.Combine(updateDir, fileName);
                     SetText(lblStatus, "正在下载：" + fileName);
                     using (WebClient client = new WebClient())
                     {
-                        client.DownloadFile(UIConfig.SYS_ServerUrl + fileName, Path.Combine(updateDir, fileName));
+                        client.DownloadFile(UIConfig.SYS_ServerUrl + fileName, zipFile);
                     }
-                    if (FileHelper.MD5File(Path.Combine(updateDir, fileName)) != row["MD5"].ToString())
+                    if (FileHelper.MD5File(zipFile) != row["MD5"].ToString())
                     {
                         throw new Exception("文件校验失败：" + fileName);
                     }

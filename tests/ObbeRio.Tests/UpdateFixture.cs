@@ -136,7 +136,7 @@ namespace ObbeRio.Tests
 
         /// <summary>
         /// Runs FrmUpdate as Program.Main does, until it closes itself or its status reads until
-        /// (then it is closed, as after 60 s); returns the status.
+        /// (then it is closed, as after 60 s); returns the status. Fails when the window stays open.
         /// </summary>
         protected static string RunForm(string[] args, string until)
         {
@@ -154,6 +154,7 @@ namespace ObbeRio.Tests
             bool closing = false;
             while (!closed.WaitOne(100))
             {
+                Assert.True(DateTime.Now < deadline.AddSeconds(10), "the window did not close");
                 if (!closing && form != null && form.IsHandleCreated && (status.Text == until || DateTime.Now > deadline))
                 {
                     closing = true;
