@@ -1,7 +1,6 @@
 using ObbeRio.Common;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace ObbeRio.Tests
