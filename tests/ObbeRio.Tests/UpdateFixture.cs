@@ -4,7 +4,9 @@ using ObbeRio.Common;
 using System;
 using System.Collections.Concurrent;
 using System.CodeDom.Compiler;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -162,6 +164,23 @@ namespace ObbeRio.Tests
                 }
             }
             return status.Text;
+        }
+
+        /// <summary>
+        /// Copies the registration stand-ins that PATH and SystemRoot name to bin with their run bit (a checkout
+        /// may have lost it, or be mounted noexec), and points PATH and SystemRoot at the copies.
+        /// </summary>
+        protected static void RunStandInsFrom(string bin)
+        {
+            const string RegAsm = "Microsoft.NET/Framework/v4.0.30319/RegAsm.exe";
+            string path = Environment.GetEnvironmentVariable("PATH");
+            string regsvr32 = path.Split(':').Select(dir => Path.Combine(dir, "Regsvr32.exe")).First(File.Exists);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(bin, "Windows", RegAsm)));
+            File.Copy(regsvr32, Path.Combine(bin, "Regsvr32.exe"));
+            File.Copy(Path.Combine(Environment.GetEnvironmentVariable("SystemRoot"), RegAsm), Path.Combine(bin, "Windows", RegAsm));
+            Process.Start(new ProcessStartInfo("chmod", "-R +x " + bin) { UseShellExecute = false }).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            Environment.SetEnvironmentVariable("SystemRoot", Path.Combine(bin, "Windows"));
         }
 
         protected static void WaitFor(string file)

@@ -1,4 +1,5 @@
 using ObbeRio.Common;
+using System;
 using System.Diagnostics;
 using System.IO;
 using Xunit;
@@ -86,6 +87,8 @@ namespace ObbeRio.Tests
         [Fact]
         public void RegisteredComponentsAreUnregisteredReplacedAndRegistered()
         {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            string systemRoot = Environment.GetEnvironmentVariable("SystemRoot");
             File.Delete("registered.log");
             File.WriteAllText(Path.Combine(Target, "c.ocx"), "old c");
             File.WriteAllText(Path.Combine(Target, "d.dll"), "old d");
@@ -93,8 +96,17 @@ namespace ObbeRio.Tests
             File.WriteAllText(Path.Combine(Stage, "d.dll"), "new d");
             Pack(Component("c.ocx", "needreg=\"1\" isasm=\"0\" isbat=\"0\" isexe=\"0\" needkill=\"0\"", Target),
                 Component("d.dll", "needreg=\"1\" isasm=\"1\" isbat=\"0\" isexe=\"0\" needkill=\"0\"", Target));
+            try
+            {
+                RunStandInsFrom(Path.Combine(Work, "bin"));
 
-            RunUpdate("Ver1.0.0", "Ver1.0.1", new string[0], "更新完成！");
+                Assert.Equal("更新完成！", RunUpdate("Ver1.0.0", "Ver1.0.1", new string[0], "更新完成！"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                Environment.SetEnvironmentVariable("SystemRoot", systemRoot);
+            }
 
             Assert.Equal("new c", File.ReadAllText(Path.Combine(Target, "c.ocx")));
             Assert.Equal("new d", File.ReadAllText(Path.Combine(Target, "d.dll")));
