@@ -18,7 +18,7 @@ namespace ObbeRio.Common
                 return 0;
             }
 
-            string first = strVersion[0].Length > 1 ? strVersion[0] : strVersion[0] + "0";
+            string first = strVersion[0].Length > 1 ? strVersion[0] : "0" + strVersion[0];
             string second = strVersion[1].Length > 1 ? strVersion[1] : "0" + strVersion[1];
             string third = strVersion[2].Length > 1 ? strVersion[2] : "0" + strVersion[2];
             return int.Parse(first+second+third);

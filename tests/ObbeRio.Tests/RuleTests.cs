@@ -15,6 +15,7 @@ namespace ObbeRio.Tests
         {
             Assert.True(Comm.GetVerToNum("Ver1.0.10") > Comm.GetVerToNum("Ver1.0.9"));
             Assert.True(Comm.GetVerToNum("Ver1.2.0") > Comm.GetVerToNum("Ver1.1.99"));
+            Assert.True(Comm.GetVerToNum("Ver10.0.0") > Comm.GetVerToNum("Ver1.0.1"));
             Assert.Equal(0, Comm.GetVerToNum("Ver1.0"));
         }
 
