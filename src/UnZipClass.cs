@@ -29,7 +29,7 @@ namespace ObbeRio
                 {
                     if (theEntry.CompressedSize == 0) //文件夹不进行解压
                     {
-                        break;
+                        continue;
                     }
                     string entryPath = GetEntryPath(unzippath, theEntry.Name);
                     directorys = Path.GetDirectoryName(entryPath);
@@ -77,7 +77,7 @@ namespace ObbeRio
                 {
                     if (theEntry.CompressedSize == 0) //文件夹不进行解压
                     {
-                        break;
+                        continue;
                     }
                     string entryPath = GetEntryPath(unzippath, theEntry.Name);
                     directorys = Path.GetDirectoryName(entryPath);
@@ -91,7 +91,7 @@ namespace ObbeRio
                     {
                         size = s.Read(data, 0, data.Length);
                         pValue += size;
-                        bWork.ReportProgress(Convert.ToInt32((double)pValue / pTotal * 100));
+                        bWork.ReportProgress(pTotal > 0 ? Convert.ToInt32((double)pValue / pTotal * 100) : 100);
                         if (size <= 0)
                         {
                             break;

@@ -20,7 +20,7 @@ namespace ObbeRio.Tests
         }
 
         [Fact]
-        public void UnZipKeepsEntriesInsideTheTargetFolder()
+        public void UnZipKeepsEntriesInsideTheTargetFolderAndGoesOnPastEmptyFiles()
         {
             string dir = Path.Combine(Path.GetTempPath(), "obberio-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -34,6 +34,19 @@ namespace ObbeRio.Tests
 
                 Assert.Throws<InvalidDataException>(() => new UnZipClass().UnZip(Zip(dir, "bad.zip", "../evil.txt"), target, worker, null));
                 Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
+
+                // entries after an empty file, stored or deflated, are unpacked too
+                string empties = Path.Combine(dir, "empties.zip");
+                using (ZipOutputStream zip = new ZipOutputStream(File.Create(empties)))
+                {
+                    zip.PutNextEntry(new ZipEntry("stored.txt") { CompressionMethod = CompressionMethod.Stored, Size = 0, Crc = 0 });
+                    zip.PutNextEntry(new ZipEntry("deflated.txt"));
+                    zip.PutNextEntry(new ZipEntry("last.txt"));
+                    zip.Write(new byte[] { 65 }, 0, 1);
+                }
+                new UnZipClass().UnZip(empties, target, worker, null);
+                Assert.Equal("", File.ReadAllText(Path.Combine(dir, "out", "deflated.txt")));
+                Assert.Equal("A", File.ReadAllText(Path.Combine(dir, "out", "last.txt")));
             }
             finally
             {
