@@ -55,7 +55,7 @@ namespace ObbeRio
             //设置运行文件  
             processInfo.FileName = Application.ExecutablePath;
             //设置执行参数  
-            processInfo.Arguments = string.Join(" ", Args);
+            processInfo.Arguments = string.Join(" ", Args.Select(Comm.QuoteArg));
             //设置启动动作运行权限：管理员  
             processInfo.Verb = "runas";
             //如果不是管理员，则启动UAC  

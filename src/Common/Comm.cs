@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Text.RegularExpressions;
 
 namespace ObbeRio.Common
 {
@@ -92,7 +93,7 @@ namespace ObbeRio.Common
                 {
                     foreach (string arg in args)
                     {
-                        args_d += arg + " ";
+                        args_d += QuoteArg(arg) + " ";
                     }
                     args_d = args_d.Trim();
                 }
@@ -102,6 +103,15 @@ namespace ObbeRio.Common
                 p.StartInfo.UseShellExecute = false;
                 p.Start();
             }
+        }
+
+        /// <summary>
+        /// 给参数加上双引号，含空格、双引号或以反斜杠结尾的参数原样传给程序
+        /// </summary>
+        /// <param name="arg">参数</param>
+        public static string QuoteArg(string arg)
+        {
+            return "\"" + Regex.Replace(Regex.Replace(arg, "(\\\\*)\"", "$1$1\\\""), "(\\\\+)$", "$1$1") + "\"";
         }
     }
 }

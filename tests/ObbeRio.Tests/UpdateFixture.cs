@@ -80,7 +80,7 @@ namespace ObbeRio.Tests
         protected static void CompileMarker(string exeFile, string markerFile, int delayMs = 0)
         {
             string source = "class P { static void Main(string[] a) { System.Threading.Thread.Sleep(" + delayMs + "); "
-                + "System.IO.File.WriteAllText(@\"" + markerFile + "\", string.Join(\" \", a)); } }";
+                + "System.IO.File.WriteAllText(@\"" + markerFile + "\", string.Join(\"|\", a)); } }";
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters { GenerateExecutable = true, OutputAssembly = exeFile }, source);
             Assert.False(results.Errors.HasErrors);

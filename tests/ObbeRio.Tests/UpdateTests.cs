@@ -29,14 +29,14 @@ namespace ObbeRio.Tests
             Pack(Component("a.dll", Plain, Target), Component("b.txt", Plain, Target));
             CompileMarker(Path.Combine(Work, "app.exe"), Path.Combine(Work, "started"));
 
-            string status = RunUpdate("Ver1.0.0", "Ver1.0.1", new[] { Path.Combine(Work, "app.exe"), "x", "y" });
+            string status = RunUpdate("Ver1.0.0", "Ver1.0.1", new[] { Path.Combine(Work, "app.exe"), "x", "y z" });
 
             Assert.Equal("更新完成！", status);
             Assert.Equal("new a", File.ReadAllText(Path.Combine(Target, "a.dll")));
             Assert.Equal("new b", File.ReadAllText(Path.Combine(Target, "b.txt")));
             Assert.Equal("Ver1.0.1", ConfigVer());
             WaitFor(Path.Combine(Work, "started"));
-            Assert.Equal("x y", File.ReadAllText(Path.Combine(Work, "started")));
+            Assert.Equal("x|y z", File.ReadAllText(Path.Combine(Work, "started")));
         }
 
         [Fact]
