@@ -194,7 +194,7 @@ namespace ObbeRio.Common
             }
             catch
             {
-                return null;
+                throw;
             }
         }
 

@@ -54,6 +54,7 @@ namespace ObbeRio.Common
                 startInfo.Verb = "runas";
                 p.StartInfo = startInfo;
                 p.Start();
+                p.WaitForExit();
             }
             catch (Exception ex)
             {

@@ -21,15 +21,15 @@ namespace ObbeRio.Common
         {
             bool blResult = false;
 
-            #region 文件路径和参数改造
-            string filePath = OSInfo.GetOSProgramPath() + mComponent.Path + "\\" + mComponent.Name;
-            OrgPath = OrgPath + "\\" + mComponent.Name;//更新文件目录
-            #endregion
-
             if (mComponent == null)
             {
                 return;
             }
+
+            #region 文件路径和参数改造
+            string filePath = OSInfo.GetOSProgramPath() + mComponent.Path + "\\" + mComponent.Name;
+            OrgPath = OrgPath + "\\" + mComponent.Name;//更新文件目录
+            #endregion
             //检测是否需要杀进行，并将其杀掉
             if (mComponent.NeedKill.Trim() == "1")
             {
