@@ -92,7 +92,7 @@ namespace ObbeRio
                     SetText(lblStatus, "正在更新：" + component.Name);
                     UpdateComponent.ReplaceFile(component, updateDir);
                 }
-                BaseConfig.UpdateNode(Application.StartupPath + UIConfig.SYS_XmlFile_Cofig, "/VerInfo/Ver", lastVer);
+                BaseConfig.UpdateNode(Application.StartupPath + UIConfig.SYS_XmlFile_Config, "/VerInfo/Ver", lastVer);
                 UIConfig.SYS_Version = lastVer;
                 SetText(lblVersion, "当前版本：" + lastVer);
                 SetText(lblStatus, "更新完成！");

@@ -22,18 +22,18 @@ namespace ObbeRio
             ZipEntry theEntry;
             while ((theEntry = s.GetNextEntry()) != null)
             {
-                string directorys = Path.GetDirectoryName(unzippath);
-                string pathToZip = Path.GetFileName(theEntry.Name);
-                Directory.CreateDirectory(directorys);
-                if (pathToZip != string.Empty)
+                string directoryName = Path.GetDirectoryName(unzippath);
+                string fileName = Path.GetFileName(theEntry.Name);
+                Directory.CreateDirectory(directoryName);
+                if (fileName != string.Empty)
                 {
                     if (theEntry.CompressedSize == 0) //文件夹不进行解压
                     {
                         continue;
                     }
                     string entryPath = GetEntryPath(unzippath, theEntry.Name);
-                    directorys = Path.GetDirectoryName(entryPath);
-                    Directory.CreateDirectory(directorys);
+                    directoryName = Path.GetDirectoryName(entryPath);
+                    Directory.CreateDirectory(directoryName);
                     //解压文件到指定的目录
                     FileStream streamWriter = File.Create(entryPath);
                     int size = 2048;
@@ -70,18 +70,18 @@ namespace ObbeRio
             ZipEntry theEntry;
             while ((theEntry = s.GetNextEntry()) != null)
             {
-                string directorys = Path.GetDirectoryName(unzippath);
-                string pathToZip = Path.GetFileName(theEntry.Name);
-                Directory.CreateDirectory(directorys);
-                if (pathToZip != string.Empty)
+                string directoryName = Path.GetDirectoryName(unzippath);
+                string fileName = Path.GetFileName(theEntry.Name);
+                Directory.CreateDirectory(directoryName);
+                if (fileName != string.Empty)
                 {
                     if (theEntry.CompressedSize == 0) //文件夹不进行解压
                     {
                         continue;
                     }
                     string entryPath = GetEntryPath(unzippath, theEntry.Name);
-                    directorys = Path.GetDirectoryName(entryPath);
-                    Directory.CreateDirectory(directorys);
+                    directoryName = Path.GetDirectoryName(entryPath);
+                    Directory.CreateDirectory(directoryName);
                     FileStream streamWriter = File.Create(entryPath);
                     long pTotal = s.Length;
                     int pValue = 0;

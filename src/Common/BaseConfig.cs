@@ -7,7 +7,7 @@ namespace ObbeRio.Common
 {
     public class BaseConfig
     {
-        public static string SYS_XmlFile_Cofig = "/Update/Config.xml";
+        public static string SYS_XmlFile_Config = "/Update/Config.xml";
         public static string SYS_XmlDir = "/Update/UpdateDirs";
         public static string SYS_XmlContent = "<?xml version=\"1.0\" encoding=\"utf-8\"?><VerInfo><Ver>Ver1.0.0</Ver><ServerIP>http://localhost:8007/</ServerIP></VerInfo>";
 
@@ -33,7 +33,7 @@ namespace ObbeRio.Common
         /// <returns>string</returns>
         internal static string GetConfigValue(string Target)
         {
-            string k = System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Cofig;
+            string k = System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config;
             return GetConfigValue(Target, k);
         }
         /// <summary>
@@ -44,7 +44,7 @@ namespace ObbeRio.Common
         /// <returns></returns>
         internal static string GetConfigAttr(string strXmlPath, string strKey)
         {
-            string k = System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Cofig;
+            string k = System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config;
             return GetConfigAttr(strXmlPath, strKey, k);
 
         }

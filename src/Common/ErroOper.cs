@@ -6,13 +6,13 @@ namespace ObbeRio.Common
 {
     public class ErroOper
     {
-        private static string AppRunPath = Application.StartupPath + "\\Erro.txt";
+        private static string LogFilePath = Application.StartupPath + "\\Erro.txt";
 
         public static void InsertErro(string ClassName, string ErroInfo)
         {
-            FileInfo LogFile = new FileInfo(AppRunPath);
+            FileInfo LogFile = new FileInfo(LogFilePath);
             StreamWriter sw = null;
-            if (!File.Exists(AppRunPath))
+            if (!File.Exists(LogFilePath))
             {
                 sw = LogFile.CreateText();
                 sw.WriteLine("类名" + "\t" + " 描述" + "\t" + " 操作时间");

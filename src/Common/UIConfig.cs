@@ -15,10 +15,10 @@ namespace ObbeRio.Common
         public static string SYS_ServerApiUrl;
         static UIConfig()
         {
-            LoadCofig();
+            LoadConfig();
         }
 
-        public static void LoadCofig()
+        public static void LoadConfig()
         {
             CheckConfig();
             SYS_Version = GetConfigValue("Ver");
@@ -33,9 +33,9 @@ namespace ObbeRio.Common
                 PellaNex.Utils.Helper.FileHelper.CreateDir(System.Windows.Forms.Application.StartupPath + SYS_XmlDir);
             }
 
-            if (!System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Cofig))
+            if (!System.IO.File.Exists(System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config))
             {
-                PellaNex.Utils.Helper.FileHelper.CreateFile(System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Cofig, SYS_XmlContent);
+                PellaNex.Utils.Helper.FileHelper.CreateFile(System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config, SYS_XmlContent);
             }
         }
     }

@@ -43,12 +43,12 @@ namespace ObbeRio.Common
                 //PostData字符编码
                 byte[] postBytes = Encoding.UTF8.GetBytes(strPostData);
 
-                using (WebClient wCilent = new WebClient())
+                using (WebClient wClient = new WebClient())
                 {
                     //采取POST方式必须加的Header 
-                    wCilent.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
+                    wClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                     //POST请求页面
-                    byte[] responseData = wCilent.UploadData(UIConfig.SYS_ServerApiUrl, "POST", postBytes);
+                    byte[] responseData = wClient.UploadData(UIConfig.SYS_ServerApiUrl, "POST", postBytes);
                     //返回响应字符编码
                     return Encoding.UTF8.GetString(responseData);
                 }

@@ -25,7 +25,7 @@ namespace ObbeRio.Tests
     {
         protected const string Plain = "needreg=\"0\" isasm=\"0\" isbat=\"0\" isexe=\"0\" needkill=\"0\"";
         protected static readonly string AppDir = Application.StartupPath;
-        protected static readonly string ConfigFile = AppDir + BaseConfig.SYS_XmlFile_Cofig;
+        protected static readonly string ConfigFile = AppDir + BaseConfig.SYS_XmlFile_Config;
         protected static readonly string UpdateDir = AppDir + BaseConfig.SYS_XmlDir;
         protected static readonly string ErroFile = Path.Combine(AppDir, "Erro.txt");
         protected readonly string Work = Path.Combine(Path.GetTempPath(), "obberio-" + Guid.NewGuid().ToString("N"));
@@ -102,7 +102,7 @@ namespace ObbeRio.Tests
             probe.Stop();
             Directory.CreateDirectory(AppDir + "/Update");
             File.WriteAllText(ConfigFile, "<VerInfo><Ver>" + localVer + "</Ver><ServerIP>" + serverUrl + "</ServerIP></VerInfo>");
-            UIConfig.LoadCofig();
+            UIConfig.LoadConfig();
             UpdateServer.UpdateServer server = new UpdateServer.UpdateServer(Packages, lastVer, serverUrl);
             server.Start();
             try

@@ -11,7 +11,7 @@ namespace ObbeRio.Tests
         [Fact]
         public void StartWithoutServerCreatesConfigAndSaysServerNotReached()
         {
-            UIConfig.LoadCofig();
+            UIConfig.LoadConfig();
 
             string status = RunForm(null, "无法连接更新服务器，请检查网络或联系管理员！");
 
