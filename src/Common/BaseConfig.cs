@@ -33,8 +33,7 @@ namespace ObbeRio.Common
         /// <returns>string</returns>
         internal static string GetConfigValue(string Target)
         {
-            string k = System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config;
-            return GetConfigValue(Target, k);
+            return GetConfigValue(Target, System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config);
         }
         /// <summary>
         /// 获取节点属性
@@ -44,8 +43,7 @@ namespace ObbeRio.Common
         /// <returns></returns>
         internal static string GetConfigAttr(string strXmlPath, string strKey)
         {
-            string k = System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config;
-            return GetConfigAttr(strXmlPath, strKey, k);
+            return GetConfigAttr(strXmlPath, strKey, System.Windows.Forms.Application.StartupPath + SYS_XmlFile_Config);
 
         }
         /// <summary>

@@ -98,8 +98,7 @@ namespace ObbeRio.Common
                     args_d = args_d.Trim();
                 }
                 Process p = new Process();
-                ProcessStartInfo a = new ProcessStartInfo(strPath, args_d);
-                p.StartInfo = a;
+                p.StartInfo = new ProcessStartInfo(strPath, args_d);
                 p.StartInfo.UseShellExecute = false;
                 p.Start();
             }

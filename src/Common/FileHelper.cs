@@ -76,18 +76,15 @@ namespace ObbeRio.Common
         /// <returns>成功或失败</returns>
         public static bool CopySingleFile(string OrgPath, string TarPath)
         {
-            bool result = false;
             try
             {
                 File.Copy(OrgPath, TarPath, true);
             }
             catch (Exception ex)
             {
-                result = false;
                 throw ex;
             }
-            result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
@@ -101,8 +98,7 @@ namespace ObbeRio.Common
         public static string ConvertFileLength(long Length)
         {
             string result = "";
-            long size = 0;
-            size = Length;
+            long size = Length;
             if (size < 1024)
             {
                 result = size.ToString("F2") + " Byte";
@@ -177,8 +173,7 @@ namespace ObbeRio.Common
         }
         private static string GetBase64String(byte[] Byte)
         {
-            string result = Convert.ToBase64String(Byte);
-            return result;
+            return Convert.ToBase64String(Byte);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace ObbeRio.Common
             try
             {
                 //调用regsvr32.exe程序 
-                System.Diagnostics.Process p = new Process();
+                Process p = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = "Regsvr32.exe";
                 startInfo.Arguments = "/s " + string.Format("\"{0}\"", FilePath);//sdk.dll参数并带双引号
@@ -45,10 +45,10 @@ namespace ObbeRio.Common
             try
             {
                 //调用regsvr32.exe程序 
-                System.Diagnostics.Process p = new Process();
+                Process p = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = "Regsvr32.exe";
-                startInfo.Arguments = "/u /s " + string.Format("\"{0}\"", FilePath); ;//sdk.dll参数并带双引号
+                startInfo.Arguments = "/u /s " + string.Format("\"{0}\"", FilePath);//sdk.dll参数并带双引号
                 startInfo.UseShellExecute = false;
                 startInfo.CreateNoWindow = true;
                 startInfo.Verb = "runas";
@@ -71,7 +71,7 @@ namespace ObbeRio.Common
         {
             try
             {
-                System.Diagnostics.Process p = new Process();
+                Process p = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = OSInfo.GetOSPath() + @"\Microsoft.NET\Framework\v4.0.30319\RegAsm.exe";
                 startInfo.Arguments = "/codebase /s " + string.Format("\"{0}\"", FilePath);//sdk.dll参数并带双引号
@@ -96,7 +96,7 @@ namespace ObbeRio.Common
         {
             try
             {
-                System.Diagnostics.Process p = new Process();
+                Process p = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
                 startInfo.FileName = OSInfo.GetOSPath() + @"\Microsoft.NET\Framework\v4.0.30319\RegAsm.exe";
                 startInfo.Arguments = "/u /s " + string.Format("\"{0}\"", FilePath);//sdk.dll参数并带双引号

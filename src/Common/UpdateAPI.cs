@@ -26,9 +26,7 @@ namespace ObbeRio.Common
         public string GetUpdateLastVer()
         {
             string strPostData = "SubmitType=GetUpdateLastVer";
-            string strJson = GetPostResponse(strPostData);
-
-            return strJson;
+            return GetPostResponse(strPostData);
         }
 
         /// <summary>

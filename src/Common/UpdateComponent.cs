@@ -41,10 +41,10 @@ namespace ObbeRio.Common
                     && Comm.ProcessIsActive(strpro.Trim()))
                     {
                         string[] strTip = BaseConfig.needKillProcess[strpro.ToUpper().Trim()].Split('|');
-                        DialogResult dialogResult = MessageBox.Show(strTip[0], strTip[1], MessageBoxButtons.OK);
+                        MessageBox.Show(strTip[0], strTip[1], MessageBoxButtons.OK);
                     }
-                    Common.Comm.KillProcess(strpro);
-                    System.Threading.Thread.Sleep(1000);
+                    Comm.KillProcess(strpro);
+                    Thread.Sleep(1000);
                 }
             }
 
